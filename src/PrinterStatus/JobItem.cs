@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Text;
 
-using Telnedex.UnitTypes;
+using Telnedex.Units;
 
 namespace Telnedex.ServiceTypes.PrinterStatus
 {

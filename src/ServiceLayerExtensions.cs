@@ -162,7 +162,7 @@ namespace Telnedex.ServiceTypes
         /// Null and empty count as equal. Otherwise the comparison is ordinal and case-sensitive,
         /// so "a" and "A" differ.
         /// </summary>
-        public static bool StringsDiff(string s1, string s2)
+        public static bool StringsDiff(this string s1, string s2)
         {
             bool differ = false;
 

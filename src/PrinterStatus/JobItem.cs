@@ -799,7 +799,7 @@ public class JobItem : INotifyPropertyChanged
             s.AppendFormat("ModelTip - {0}/{1}, ", ji1.modelTip, ji2.modelTip);
 
         if (ji1.supportTip.StringsDiff(ji2.supportTip))
-            s.AppendFormat("SupportTipe - {0}/{1}, ", ji1.supportTip, ji2.supportTip);
+            s.AppendFormat("SupportTip - {0}/{1}, ", ji1.supportTip, ji2.supportTip);
 
         if (ji1.writtenBy.StringsDiff(ji2.writtenBy))
             s.AppendFormat("WrittenBy - {0}/{1}, ", ji1.writtenBy, ji2.writtenBy);

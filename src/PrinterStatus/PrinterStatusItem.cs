@@ -67,7 +67,7 @@ namespace Telnedex.ServiceTypes.PrinterStatus
         private const string MaterialBayConfigPropertyName = "MaterialBayConfig";
         private const string PrinterSystemTimePropertyName = "PrinterSystemTime";
         private const string ModelTipOdometerCubicInchesPropertyName = "ModelTipOdometerCubicInches";
-        private const string SupportTipOdometerCubicInchesPropertyName = "supportTipOdometerCubicInches";
+        private const string SupportTipOdometerCubicInchesPropertyName = "SupportTipOdometerCubicInches";
         private const string BuildTimeOdometerMinutesPropertyName = "BuildTimeOdometerMinutes";
         private const string TipOdometerMinutesPropertyName = "TipOdometerMinutes";
         private const string ModelTipPropertyName = "ModelTip";
@@ -82,7 +82,7 @@ namespace Telnedex.ServiceTypes.PrinterStatus
         private const string QueuePropertyName = "Queue";
         private const string CurrentJobPropertyName = "CurrentJob";
         private const string ErrorOrPauseTimePropertyName = "ErrorOrPauseTime";
-        private const string OfflineDateTimePropertyName   = "OfflineTime";
+        private const string OfflineDateTimePropertyName   = "OfflineDateTime";
         private const string ActiveModelMaterialRemainingPropertyName = "ActiveModelMaterialRemaining";
         private const string ActiveSupportMaterialRemainingPropertyName = "ActiveSupportMaterialRemaining";
         private const string ChangeModelTipWarningPropertyName    = "ChangeModelTipWarning";

@@ -37,6 +37,14 @@ public class JobItemTests
         raised.Clear();
         job.ElapsedBuildTimeMins = 45;
         Assert.Empty(raised);
+
+        job.EstBuildTimeMins = 46;   // one minute left, so ending the job moves PctCompleteTime too
+        raised.Clear();
+        job.CompletionDateTime = new DateTime(2026, 12, 14, 8, 46, 0);
+        Assert.Equal(0.0, job.ModelMaterialRemaining);
+        Assert.Equal(100.0, job.PctCompleteTime);
+        Assert.Equal(new[] { "CompletionDateTime", "EstCompletionDateTime", "TimeRemainingMins",
+            "ModelMaterialRemaining", "SupportMaterialRemaining", "PctCompleteTime" }, raised);
     }
 
     [Fact]

@@ -369,9 +369,13 @@ public class JobItem : INotifyPropertyChanged
             OnPropertyChanged(CompletionDateTimePropertyName);
 
             // EstCompletionDateTime becomes null once a completion time is set. TimeRemainingMins
-            // drops to 0 only if ElapsedBuildTimeMins is also set.
+            // drops to 0 only if ElapsedBuildTimeMins is also set, and the material remaining
+            // values only once material has been consumed. PctCompleteTime reads TimeRemainingMins.
             OnPropertyChanged(EstCompletionDateTimePropertyName);
             OnPropertyChanged(TimeRemainingMinsPropertyName);
+            OnPropertyChanged(ModelMaterialRemainingPropertyName);
+            OnPropertyChanged(SupportMaterialRemainingPropertyName);
+            OnPropertyChanged(PctCompleteTimePropertyName);
         }
     }
 

@@ -129,6 +129,7 @@ namespace Telnedex.ServiceTypes.PrinterStatus
                }
 
                this.OnPropertyChanged(PrinterItem.SerialNumberPropertyName);
+               this.OnPropertyChanged(PrinterItem.UDNPropertyName);
                this.OnPropertyChanged(PrinterItem.UniqueIDPropertyName);
             }
          }

@@ -750,9 +750,10 @@ public class JobItem : INotifyPropertyChanged
     public JobItem DeepCopy()
     {
         // MemberwiseClone copies every field, and all stored fields are strings or value types, so
-        // later sets on the copy do not change the source. The event's delegate field is copied
-        // too, so handlers attached to the source also receive the copy's change notifications.
+        // later sets on the copy do not change the source. The copy starts with no handlers, so
+        // the source's handlers don't receive the copy's change notifications.
         var j = (JobItem)MemberwiseClone();
+        j.PropertyChanged = delegate { };
         return j;
     }
 

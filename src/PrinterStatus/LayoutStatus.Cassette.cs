@@ -284,12 +284,14 @@ namespace Telnedex.ServiceTypes.PrinterStatus
    		}
 
 		/// <summary>
-		/// MemberwiseClone copies every field, the PropertyChanged delegate included, so the copy
-		/// starts with the same subscribers as the original.
+		/// MemberwiseClone copies every field. The copy then starts with no PropertyChanged
+		/// subscribers of its own.
 		/// </summary>
 		public CassetteItem DeepCopy()
 		{
-			return (CassetteItem)(this.MemberwiseClone());
+			var copy = (CassetteItem)(this.MemberwiseClone());
+			copy.PropertyChanged = (e, s) => { };
+			return copy;
 		}
 
 		/// <summary>

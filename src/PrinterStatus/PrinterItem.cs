@@ -229,9 +229,10 @@ namespace Telnedex.ServiceTypes.PrinterStatus
       /// <returns>The copied printer item</returns>
       public PrinterItem DeepCopyWithoutGender()
       {
-         // MemberwiseClone shares Gender, the address object and the PropertyChanged subscribers
-         // with the original.
+         // MemberwiseClone shares Gender and the address object with the original. The copy starts
+         // with no PropertyChanged subscribers of its own.
          var copy = (PrinterItem)this.MemberwiseClone();
+         copy.PropertyChanged = (s, e) => { };
          return copy;
       }
 

@@ -2068,6 +2068,7 @@ namespace Telnedex.ServiceTypes.PrinterStatus
             // Shallow copy all Properties.  Types should be all structs or immutable.  Reference
             // types are DeepCopied and handled separately below.
             PrinterStatusItem tempPsi = (PrinterStatusItem)this.MemberwiseClone(); 
+            tempPsi.PropertyChanged = delegate { };
 
             // Copy Printer explicitly under assumption it is mutable
             if (this.Printer != null)

@@ -7,10 +7,6 @@ namespace Telnedex.ServiceTypes.General
 
       public string Name { get; set; }
 
-      #endregion
-
-      #region Properties
-
       public double STLUnitScale { get; set; }
 
       #endregion

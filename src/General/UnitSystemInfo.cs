@@ -9,10 +9,6 @@ namespace Telnedex.ServiceTypes.General
 
       public string Name { get; set; }
 
-      #endregion
-
-      #region Properties
-
       public UnitSystems UnitSystem { get; set; }
 
       #endregion

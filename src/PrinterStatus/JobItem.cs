@@ -558,7 +558,7 @@ public class JobItem : INotifyPropertyChanged
                 return 100.0;
                 
             //estimate from running proportion
-            return 100.0 * (double)elapsedBuildTimeMins.Value / (double)estBuildTimeMins;
+            return 100.0 * elapsedBuildTimeMins.Value / estBuildTimeMins;
         }
     }
 
@@ -576,7 +576,7 @@ public class JobItem : INotifyPropertyChanged
                 return 100.0;
                 
             //estimate from running proportion
-            return 100.0 * (double)currentLayer.Value / (double)totalLayers.Value;
+            return 100.0 * currentLayer.Value / totalLayers.Value;
         }
     }
 
@@ -594,7 +594,7 @@ public class JobItem : INotifyPropertyChanged
                 return 100.0;
                 
             //estimate from running proportion
-            return 100.0 * modelMaterialConsumed.Value / (double)estModelMaterialVol;
+            return 100.0 * modelMaterialConsumed.Value / estModelMaterialVol;
         }
     }
 
@@ -610,7 +610,7 @@ public class JobItem : INotifyPropertyChanged
                 return 100.0;
                 
             //estimate from running proportion
-            return 100.0 * supportMaterialConsumed.Value / (double)estSupportMaterialVol;
+            return 100.0 * supportMaterialConsumed.Value / estSupportMaterialVol;
         }
     }
 

@@ -2006,7 +2006,7 @@ namespace Telnedex.ServiceTypes.PrinterStatus
                 this.ImageSmall = null;  // SPC-1708:  In Trunk, ssWebSvr uses the disconnected link for most printers.
             }
             // StatusDateTime is not nullable, so DateTime.MinValue is its cleared value.
-            this.StatusDateTime = DateTime.MinValue; ;
+            this.StatusDateTime = DateTime.MinValue;
             this.IAmConfirmingRemove = false;
             this.Image = null;
             this.ImageNoStatus = null;
@@ -2474,7 +2474,7 @@ namespace Telnedex.ServiceTypes.PrinterStatus
             {
                 // TrimEnd removes the final ", " along with any commas or spaces at the end of the
                 // last value. No differences gives null rather than an empty string.
-                return sb.ToString().TrimEnd(new char[] { ',', ' ' }); ;
+                return sb.ToString().TrimEnd(new char[] { ',', ' ' });
             }
 
             return null;

@@ -290,7 +290,7 @@ namespace Telnedex.ServiceTypes.PrinterStatus
 		public CassetteItem DeepCopy()
 		{
 			var copy = (CassetteItem)(this.MemberwiseClone());
-			copy.PropertyChanged = (e, s) => { };
+			copy.PropertyChanged = (s, e) => { };
 			return copy;
 		}
 
@@ -361,7 +361,7 @@ namespace Telnedex.ServiceTypes.PrinterStatus
 		/// <summary>
 		/// The empty starting handler lets events be raised even when nobody has subscribed.
 		/// </summary>
-		public event PropertyChangedEventHandler PropertyChanged = (e, s) => { };
+		public event PropertyChangedEventHandler PropertyChanged = (s, e) => { };
 
 		private void OnPropertyChanged(string prop)
 		{
